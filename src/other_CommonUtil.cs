@@ -245,7 +245,7 @@ public class other_CommonUtil : MonoBehaviour {
 	/// </summary>
 	bool IsResLoaded()
 	{
-		return File.Exists (DestinationPathinSdcard + "race_scenes_" + RiseSdk.Instance.GetConfig (9));
+		return File.Exists (DestinationPathinSdcard + AbpkgName.ToLower() + "race_scenes_" + RiseSdk.Instance.GetConfig (9));
 	}
 	bool IsABCarResLoaded()
 	{
