@@ -13,8 +13,10 @@ public class JSONObject {
 	JSONObject (JsonData data) {
 		if (data.IsString)
 			str = (string)data;
-		else if (data.IsInt || data.IsLong || data.IsDouble)
-			n = float.Parse (data.ToJson (), System.Globalization.CultureInfo.InvariantCulture);
+		else if (data.IsDouble)
+			n = (float)(double)data;
+		else if (data.IsInt || data.IsLong)
+			n = (long)data;
 		else if (data.IsArray)
 			foreach (JsonData item in data)
 				list.Add (new JSONObject (item));

@@ -107,6 +107,7 @@ namespace UnityEngine {
 					Call (b, "Update");
 				}
 				ready.ForEach (Resume);
+				coroutines.RemoveAll (c => c.done);
 			}
 		}
 
@@ -127,7 +128,7 @@ namespace UnityEngine {
 
 		static void Resume (Coroutine c) {
 			object wait = c.routine.Current;
-			if (c.done || wait is WaitForSeconds w && time < w.until || wait is Coroutine nested && !nested.done)
+			if (wait is WaitForSeconds w && time < w.until || wait is Coroutine nested && !nested.done)
 				return;
 			c.done = !c.routine.MoveNext ();
 		}
@@ -203,13 +204,14 @@ namespace UnityEngine {
 		public bool isDone = true;
 		public byte[] bytes = new byte[0];
 		public string error;
+		AssetBundle bundle;
 
 		public WWW (string url) {
 			string path = url.StartsWith ("jar:file://") ? url.Substring (11).Replace ("!/", "/") : url.Substring (7);
 			try { bytes = File.ReadAllBytes (path); } catch (Exception e) { error = e.Message; }
 		}
 		public static WWW LoadFromCacheOrDownload (string url, int version) => new WWW (url);
-		public AssetBundle assetBundle => bytes.Length == 0 ? null : new AssetBundle (Encoding.UTF8.GetString (bytes));
+		public AssetBundle assetBundle => bytes.Length == 0 ? null : bundle ??= new AssetBundle (Encoding.UTF8.GetString (bytes));
 	}
 
 	// A bundle here is plain text, one line per object: its path from the asset's root, then its components.
@@ -224,8 +226,11 @@ namespace UnityEngine {
 				root ??= new GameObject (name);
 				Transform t = root.transform;
 				foreach (string part in words[0].Split ('/').Skip (1)) {
-					Transform child = t.Find (part) ?? new GameObject (part).transform;
-					child.parent = t;
+					Transform child = t.Find (part);
+					if (child == null) {
+						child = new GameObject (part).transform;
+						child.parent = t;
+					}
 					t = child;
 				}
 				foreach (string component in words.Skip (1))
