@@ -45,7 +45,7 @@ public class other_CommonUtil : MonoBehaviour {
 	{
 		if (!IsABCAR)
 			return;
-		GameObject BodyCore = curCar.transform.Find ("Meshes/Body").gameObject;
+		Transform BodyCore = curCar == null ? null : curCar.transform.Find ("Meshes/Body");
 
 		if(BodyCore!=null)
 		{
@@ -81,12 +81,13 @@ public class other_CommonUtil : MonoBehaviour {
 
 	/// <summary>
 	/// Waits five seconds for the server callback, then falls back to the extra data the SDK
-	/// already holds, so initdata still runs when no callback arrives.
+	/// already holds, so initdata still runs when no callback arrives; a later callback is ignored.
 	/// </summary>
 	IEnumerator Start()
 	{
 		RiseSdkListener.OnReceiveServerExtra += ReadRawJsonData;
 		yield return new WaitForSeconds (5);
+		RiseSdkListener.OnReceiveServerExtra -= ReadRawJsonData;
 		if (!ReadNewJsoned)
 			initdata(RiseSdk.Instance.GetExtraData());
 
@@ -176,7 +177,7 @@ public class other_CommonUtil : MonoBehaviour {
 	{
 		WWW w = new WWW(url);
 		yield return w;
-		if (w.isDone)
+		if (w.isDone && w.error == null)
 		{
 			byte[] model = w.bytes;
 			int length = model.Length;
@@ -207,10 +208,8 @@ public class other_CommonUtil : MonoBehaviour {
 		{
 			t.Delete();
 		}
-		Stream t1 = t.Create();
-		t1.Write(info, 0, length);
-		t1.Close();
-		t1.Dispose();
+		using (Stream t1 = t.Create())
+			t1.Write(info, 0, length);
 	}
 
 	/// <summary>

@@ -40,6 +40,9 @@ public class ShowroomTests {
 		Assert.True (util.CarRoot.GetComponent<DragRotate> ().enabled && shown.gameObject.GetComponentInChildren<Projector> ().enabled);
 		Assert.False (util.Loading.activeSelf);
 		Assert.Equal ("com.example.b", RiseSdk.Instance.launchedApp);
+		RiseSdkListener.ReceiveServerExtra (File.ReadAllText (Example () + "car.json").Replace ("12C", "Late"));
+		Engine.Run (1);
+		Assert.Equal (("12C", 1), (util.name.text, util.carRoot.childCount));
 	}
 
 	[Fact]
