@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using LitJson;
 
 public enum GoDuplicatePropertyRuleType
 {
@@ -69,7 +68,7 @@ public interface IGenericProperty {
 	string propertyName { get; }
 }
 
-namespace LitJsonX {
+namespace LitJson {
 	/// <summary>
 	/// IsField tells whether Info refers to a field or to a property.
 	/// </summary>
