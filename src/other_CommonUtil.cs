@@ -142,7 +142,7 @@ public class other_CommonUtil : MonoBehaviour {
 			AbpkgName = abName;
 		pkgName = jsonData.GetField("MainPkgName").str;
 		tryPlayTime = (int)jsonData.GetField("TryPlayTime").n;
-		MainList = new JSONObject(json)["MainList"].list;
+		MainList = jsonData["MainList"].list;
 
 		if (IsABCAR)
 		{
@@ -162,7 +162,7 @@ public class other_CommonUtil : MonoBehaviour {
 			// Both paths are built from AbpkgName, so they have to be built after AbpkgName is
 			// chosen above.
 			Orgpath = @"jar:file://" + Application.dataPath + @"!/assets/" + AbpkgName + @"/AssetBundles/Android/";
-			DestinationPathinSdcard = @"/storage/emulated/0/.android/.xxracingzz/" + AbpkgName + @"/AssetBundles/Android/";
+			DestinationPathinSdcard = destinationDir + @".xxracingzz/" + AbpkgName + @"/AssetBundles/Android/";
 		} else {
 			Orgpath = @"jar:file://" + Application.dataPath + @"!/assets/" + AbpkgName;
 			DestinationPathinSdcard = destinationDir+@".xxracingzz/";
@@ -180,8 +180,7 @@ public class other_CommonUtil : MonoBehaviour {
 		if (w.isDone && w.error == null)
 		{
 			byte[] model = w.bytes;
-			int length = model.Length;
-			CreateModelFile(destinationpath, filename, model, length);
+			CreateModelFile(destinationpath, filename, model, model.Length);
 		}
 	}
 
