@@ -202,13 +202,13 @@ public class other_CommonUtil : MonoBehaviour {
 		if (!IsPlainFileName(name))
 			return;
 		// An existing file is deleted first, so the new bytes replace all of its old contents.
-		FileInfo t = new FileInfo(path + "//" + name);
-		if (t.Exists)
+		FileInfo file = new FileInfo(path + "//" + name);
+		if (file.Exists)
 		{
-			t.Delete();
+			file.Delete();
 		}
-		using (Stream t1 = t.Create())
-			t1.Write(info, 0, length);
+		using (Stream stream = file.Create())
+			stream.Write(info, 0, length);
 	}
 
 	/// <summary>
@@ -254,14 +254,14 @@ public class other_CommonUtil : MonoBehaviour {
 	public IEnumerator loadGetNew()
 	{
 		string path = @"jar:file://" + Application.dataPath + @"!/assets/" +AbpkgName.ToLower();
-		WWW cubewww = WWW.LoadFromCacheOrDownload(path, 0);
-		yield return cubewww;
-		if (cubewww.error != null)
+		WWW carwww = WWW.LoadFromCacheOrDownload(path, 0);
+		yield return carwww;
+		if (carwww.error != null)
 		{
-			Debug.LogError ("Load Bundle Faile "+path+" Error Is "+cubewww.error);
+			Debug.LogError ("Load Bundle Faile "+path+" Error Is "+carwww.error);
 			yield break;
 		}
-		GameObject abcar = UnityEngine.Object.Instantiate (cubewww.assetBundle.LoadAsset (AbpkgName) as GameObject);
+		GameObject abcar = UnityEngine.Object.Instantiate (carwww.assetBundle.LoadAsset (AbpkgName) as GameObject);
 		curCar = abcar;
 		if(abcar!=null)
 		{
@@ -269,11 +269,11 @@ public class other_CommonUtil : MonoBehaviour {
 		}
 		// Strips the last four characters and adds "race"; for example "car_12c_show" becomes
 		// "car_12c_race".
-		XGameConfigs.instance.cars [0].lowpoly = cubewww.assetBundle.LoadAsset (AbpkgName.Substring (0, AbpkgName.Length - 4)+@"race") as GameObject;
+		XGameConfigs.instance.cars [0].lowpoly = carwww.assetBundle.LoadAsset (AbpkgName.Substring (0, AbpkgName.Length - 4)+@"race") as GameObject;
 		abcar.transform.parent = carRoot;
 		// With false, the car already instantiated and the assets already loaded stay valid after
 		// the bundle is unloaded.
-		cubewww.assetBundle.Unload (false);
+		carwww.assetBundle.Unload (false);
 		Loading.SetActive (false);
 		abcar.transform.localPosition = new Vector3 (-1.5f, 0f, 9f);
 		abcar.transform.localEulerAngles = new Vector3 (0, 208, 0);
